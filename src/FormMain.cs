@@ -53,7 +53,7 @@ namespace vSphereDataCollector
         {
             try
             {
-                EsxDataCollector svcConnection = new EsxDataCollector();
+                EsxDataCollector svcConnection = esxSvcConnection;
                 svcConnection.disconnect();
                 MessageBox.Show("You are now disconnected from the host.", "Successful disconnection",
                     MessageBoxButtons.OK, MessageBoxIcon.Information);

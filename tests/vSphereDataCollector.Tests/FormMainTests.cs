@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Vim25Api;
@@ -68,6 +69,38 @@ namespace vSphereDataCollector.Tests
             {
                 Assert.Equal("You are now connected to host localhost", Find<TextBox>(form, "txtOutput").Text);
                 Assert.Equal("Datacenters", Click(form, "btnGetRootFolderName"));
+            }
+        }
+
+        [Fact]
+        public void LogoutLogsOutTheSessionThatLogonOpened()
+        {
+            using (FormMain form = LogOn("localhost", "root", "s3cret"))
+            {
+                EsxDataCollector collector = Collector(form);
+                VimService service = collector.Service;
+                string caption = null;
+                Timer closer = new Timer();
+                closer.Interval = 100;
+                closer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (open != form)
+                        {
+                            caption = open.Text;
+                            open.Close();
+                        }
+                    }
+                };
+                closer.Start();
+                Click(form, "btnLogout");
+                closer.Stop();
+
+                Assert.Equal("Successful disconnection", caption);
+                Assert.Equal(EsxDataCollector.ConnectionState.Disconnected, collector.State);
+                Assert.Throws<System.Web.Services.Protocols.SoapException>(
+                    () => service.CurrentTime(collector.ServiceRef));
             }
         }
 
