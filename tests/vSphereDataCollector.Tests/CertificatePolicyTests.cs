@@ -36,5 +36,23 @@ namespace vSphereDataCollector.Tests
                 ServicePointManager.CertificatePolicy = saved;
             }
         }
+
+        [Fact]
+        public void IgnoreCertTrustsEveryCertificate()
+        {
+            string savedSetting = Environment.GetEnvironmentVariable("VI_IGNORECERT");
+            ICertificatePolicy saved = ServicePointManager.CertificatePolicy;
+            try
+            {
+                Environment.SetEnvironmentVariable("VI_IGNORECERT", "true");
+                new EsxDataCollector("ServiceInstance");
+                Assert.True(ServicePointManager.CertificatePolicy.CheckValidationResult(null, CertA, null, CertUntrustedRoot));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VI_IGNORECERT", savedSetting);
+                ServicePointManager.CertificatePolicy = saved;
+            }
+        }
     }
 }
