@@ -359,7 +359,7 @@ namespace vSphereDataCollector
             pfs.objectSet = new ObjectSpec[1];
             pfs.objectSet[0] = new ObjectSpec();
             pfs.objectSet[0].obj = startMOR;
-            pfs.objectSet[0].skip = false;
+            pfs.objectSet[0].skip = true;
             pfs.objectSet[0].selectSet = new SelectionSpec[] { traversalSpec };
 
             ObjectContent[] objectContents = new ObjectContent[] { new ObjectContent() };
@@ -1296,7 +1296,7 @@ namespace vSphereDataCollector
                             string name = pms2.id.instance;
                             double d = System.Convert.ToDouble(v);
 
-                            if ((groupInfo == counterInfo[0].groupInfo.key) && (nameInfo == counterInfo[0].nameInfo.key))
+                            if ((pms2.id.counterId == counterInfo[0].key) && (groupInfo == counterInfo[0].groupInfo.key) && (nameInfo == counterInfo[0].nameInfo.key))
                             {
                                 if (counterInfo[0].unitInfo.key == "percent")
                                 {

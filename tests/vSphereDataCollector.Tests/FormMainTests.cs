@@ -139,5 +139,30 @@ namespace vSphereDataCollector.Tests
                 Assert.Equal("westHosts", Collector(form).getHostFolderName(west));
             }
         }
+        [Fact]
+        public void GetProcShowsEachMachinesCpuUsage()
+        {
+            using (FormMain form = LogOn("localhost", "root", "s3cret"))
+            {
+                Assert.Equal("\nName of VM: web01; Collected value: " + 25.34 + "\n" +
+                             "\nName of VM: db01; Collected value: " + 7.8 + "\n" +
+                             "\nName of VM: build01; Collected value: " + 0.15 + "\n",
+                             Click(form, "btnGetProcessorUtilization"));
+            }
+        }
+
+        [Fact]
+        public void WorkloadDataGivesEachMachinesCpuUsageAndMinusOneWithoutReading()
+        {
+            using (FormMain form = LogOn("lab", "admin", "lab-pass"))
+            {
+                EsxDataCollector collector = Collector(form);
+                collector.startWorkloadDataCollection("cpu", "usage");
+                collector.getWorkloadData("cpu", "usage");
+                VirtualMachine[] vms = collector.CurrentVirtualMachines;
+                Assert.Equal(new[] { "app1", "idle1" }, vms.Select(vm => vm.Name));
+                Assert.Equal(new[] { 42.0, -1 }, vms.Select(vm => vm.CounterValue));
+            }
+        }
     }
 }
