@@ -32,6 +32,7 @@ namespace vSphereDataCollector
 
         public EsxDataCollector()
         {
+            _state = ConnectionState.Disconnected;
 
         }
 
@@ -204,6 +205,8 @@ namespace vSphereDataCollector
                                 "\nError stack trace is: " + e.StackTrace,
                                 "Error", MessageBoxButtons.OK, MessageBoxIcon.Error
                                );
+                _service = null;
+                throw;
             }
 
             if (!((object)_sic.sessionManager == null))
@@ -220,6 +223,8 @@ namespace vSphereDataCollector
                                     "\nError stack trace is: " + e.StackTrace,
                                     "Error", MessageBoxButtons.OK, MessageBoxIcon.Error
                                    );
+                    _service = null;
+                    throw;
                 }
             }
 

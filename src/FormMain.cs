@@ -7,8 +7,7 @@ namespace vSphereDataCollector
     public partial class FormMain : Form
     {
         /// <summary>
-        /// Set only by Logon. The query handlers below use it without a check, so Logon must run
-        /// before any of them.
+        /// Set only by Logon. The query handlers below do nothing until it is connected.
         /// </summary>
         private EsxDataCollector esxSvcConnection;
 
@@ -68,16 +67,19 @@ namespace vSphereDataCollector
 
         private void btnGetRootFolderName_Click(object sender, EventArgs e)
         {
+            if (esxSvcConnection == null || esxSvcConnection.Service == null) return;
             this.txtOutput.Text = this.esxSvcConnection.getRootFolderName();
         }        
 
         private void btnGetDatacenterName_Click(object sender, EventArgs e)
         {
+            if (esxSvcConnection == null || esxSvcConnection.Service == null) return;
             this.txtOutput.Text = this.esxSvcConnection.getDatacenterName();
         }
 
         private void btnGetHostFolderName_Click(object sender, EventArgs e)
         {
+            if (esxSvcConnection == null || esxSvcConnection.Service == null) return;
             string[] hosts = this.esxSvcConnection.getHostFolderNames();
             string hostString = "";
 
@@ -92,6 +94,7 @@ namespace vSphereDataCollector
 
         private void btnGetDatacenterMors_Click(object sender, EventArgs e)
         {
+            if (esxSvcConnection == null || esxSvcConnection.Service == null) return;
             string[] datacenters = this.esxSvcConnection.getDatacenterMorStrings();
             string datacenterString = "";
 
@@ -104,6 +107,7 @@ namespace vSphereDataCollector
 
         private void btnGetProcessorUtilization_Click(object sender, EventArgs e)
         {            
+            if (esxSvcConnection == null || esxSvcConnection.Service == null) return;
             string groupName = "cpu";
             string counterName = "usage";
             // Each row is one virtual machine: column 0 holds its name and column 1 holds the
@@ -124,13 +128,14 @@ namespace vSphereDataCollector
 
         private void btnGetProcessorUtilization_Alt_Click(object sender, EventArgs e)
         {            
+            if (esxSvcConnection == null || esxSvcConnection.Service == null) return;
             String groupName = "cpu";
             String counterName = "usage";
             // Collection is started once, before the loop. Each pass then calls getWorkloadData
             // and reads CurrentVirtualMachines.
             esxSvcConnection.startWorkloadDataCollection(groupName, counterName);
-            // The loop has no exit. Each pass waits on the modal MessageBox, so the next
-            // collection runs only after the dialog is closed.
+            // Each pass waits on the modal MessageBox: OK runs the next collection, and Cancel
+            // or closing the dialog ends the loop.
             while (true)
             {
                 esxSvcConnection.getWorkloadData(groupName, counterName);
@@ -146,7 +151,7 @@ namespace vSphereDataCollector
 
                 this.txtOutput.Text = result;
 
-                MessageBox.Show(txtOutput.Text);
+                if (MessageBox.Show(txtOutput.Text, "", MessageBoxButtons.OKCancel) != DialogResult.OK) break;
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -50,6 +51,44 @@ namespace vSphereDataCollector.Tests
                 .GetField("esxSvcConnection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
+        /// <summary>
+        /// Clicks the button while a timer closes each dialog that it opens, and returns their
+        /// captions. From the third dialog on the form's collector is dropped, so that a loop of
+        /// dialogs ends in an exception instead of running on.
+        /// </summary>
+        internal static List<string> ClickThroughDialogs(FormMain form, string button)
+        {
+            List<string> captions = new List<string>();
+            Timer closer = new Timer();
+            closer.Interval = 100;
+            closer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (open != form)
+                    {
+                        captions.Add(open.Text);
+                        if (captions.Count > 2)
+                        {
+                            typeof(FormMain).GetField("esxSvcConnection", BindingFlags.NonPublic | BindingFlags.Instance)
+                                .SetValue(form, null);
+                        }
+                        open.Close();
+                    }
+                }
+            };
+            closer.Start();
+            try
+            {
+                Click(form, button);
+            }
+            finally
+            {
+                closer.Stop();
+            }
+            return captions;
+        }
+
         [Fact]
         public void StartOpensTheWindowWithTheLogonFieldsFilled()
         {
@@ -73,31 +112,29 @@ namespace vSphereDataCollector.Tests
         }
 
         [Fact]
+        public void FailedLogonIsNotReportedAsConnectedAndQueriesWaitForLogon()
+        {
+            using (FormMain form = Open())
+            {
+                Assert.Equal("", Click(form, "btnGetRootFolderName"));
+                Find<TextBox>(form, "txtHostName").Text = "localhost";
+                Find<TextBox>(form, "txtPassword").Text = "wrong";
+                Assert.Equal(new[] { "Error", "Error" }, ClickThroughDialogs(form, "btnLogon"));
+                Assert.Equal("", Find<TextBox>(form, "txtOutput").Text);
+                Assert.Equal(EsxDataCollector.ConnectionState.Disconnected, Collector(form).State);
+                Assert.Equal("", Click(form, "btnGetRootFolderName"));
+            }
+        }
+
+        [Fact]
         public void LogoutLogsOutTheSessionThatLogonOpened()
         {
             using (FormMain form = LogOn("localhost", "root", "s3cret"))
             {
                 EsxDataCollector collector = Collector(form);
                 VimService service = collector.Service;
-                string caption = null;
-                Timer closer = new Timer();
-                closer.Interval = 100;
-                closer.Tick += delegate
-                {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (open != form)
-                        {
-                            caption = open.Text;
-                            open.Close();
-                        }
-                    }
-                };
-                closer.Start();
-                Click(form, "btnLogout");
-                closer.Stop();
 
-                Assert.Equal("Successful disconnection", caption);
+                Assert.Equal(new[] { "Successful disconnection" }, ClickThroughDialogs(form, "btnLogout"));
                 Assert.Equal(EsxDataCollector.ConnectionState.Disconnected, collector.State);
                 Assert.Throws<System.Web.Services.Protocols.SoapException>(
                     () => service.CurrentTime(collector.ServiceRef));
@@ -162,6 +199,11 @@ namespace vSphereDataCollector.Tests
                 VirtualMachine[] vms = collector.CurrentVirtualMachines;
                 Assert.Equal(new[] { "app1", "idle1" }, vms.Select(vm => vm.Name));
                 Assert.Equal(new[] { 42.0, -1 }, vms.Select(vm => vm.CounterValue));
+
+                // Start Proc shows one dialog a pass; cancelling the first ends the passes.
+                Assert.Equal(new[] { "" }, ClickThroughDialogs(form, "btnGetProcessorUtilization_Alt"));
+                Assert.Equal("\nName of VM: app1; Collected value: 42\n\nName of VM: idle1; Collected value: -1\n",
+                             Find<TextBox>(form, "txtOutput").Text);
             }
         }
     }
