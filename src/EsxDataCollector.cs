@@ -460,7 +460,7 @@ namespace vSphereDataCollector
             ObjectContent[] objectContents = new ObjectContent[((ObjectContent[])retObj).Length];
             objectContents = (ObjectContent[])retObj;
 
-            ManagedObjectReference[] returnMORs = new ManagedObjectReference[objectContents.Length - 1];
+            ManagedObjectReference[] returnMORs = new ManagedObjectReference[Math.Max(objectContents.Length - 1, 0)];
 
             try
             {

@@ -35,7 +35,8 @@ namespace vSphereDataCollector
             try
             {
                 // The field is replaced before openConnection runs, so it holds the new instance
-                // even when the connection attempt throws.
+                // even when the connection attempt throws. The one it replaces is logged out first.
+                if (esxSvcConnection != null) esxSvcConnection.disconnect();
                 esxSvcConnection = new EsxDataCollector();
                 esxSvcConnection.openConnection(hostName, userName, password);
                 txtOutput.Text = "You are now connected to host " + hostName;
