@@ -209,7 +209,7 @@ namespace vSphereDataCollector
                 throw;
             }
 
-            if (!((object)_sic.sessionManager == null))
+            if (_sic.sessionManager != null)
             {
                 try
                 {
@@ -266,7 +266,7 @@ namespace vSphereDataCollector
         /// </summary>
         public void disconnect()
         {
-            if (!((object)_service == null))
+            if (_service != null)
             {
 
                 try
@@ -381,7 +381,7 @@ namespace vSphereDataCollector
             {
 
                 // Check 2 levels of null in objectContents  
-                if (!((object)objectContents == null))
+                if (objectContents != null)
                 {
                     if (objectContents.Length > 0)
                     {
@@ -639,7 +639,7 @@ namespace vSphereDataCollector
 
             try
             {
-                if (!((object)objectContent == null))
+                if (objectContent != null)
                 {
                     ObjectContent oc = null;
                     DynamicProperty[] dProps = null;
@@ -651,20 +651,20 @@ namespace vSphereDataCollector
                         mor = oc.obj;
                         dProps = oc.propSet;
 
-                        if (!((object)dProps == null))
+                        if (dProps != null)
                         {
                             for (int j = 0; j < dProps.Length; ++j)
                             {
                                 dp = dProps[j];
-                                if (!((object)dp == null))
+                                if (dp != null)
                                 {
-                                    if (!((object)dp.val).GetType().IsArray)
+                                    if (!dp.val.GetType().IsArray)
                                     {
-                                        returnObj = (object)dp.val;
+                                        returnObj = dp.val;
                                     }
                                     else
                                     {
-                                        string[] strAry = (string[])((object)dp.val);
+                                        string[] strAry = (string[])dp.val;
                                         for (int k = 0; k < strAry.Length; ++k)
                                         {
                                             object obj = strAry.GetValue(k);
@@ -875,7 +875,7 @@ namespace vSphereDataCollector
 
             try
             {
-                if (!((object)ocary == null))
+                if (ocary != null)
                 {
                     for (int i = 0; i < ocary.Length; ++i)
                     {
@@ -883,20 +883,20 @@ namespace vSphereDataCollector
                         mor = oc.obj;
                         dProps = oc.propSet;
 
-                        if (!((object)dProps == null))
+                        if (dProps != null)
                         {
                             for (int j = 0; j < dProps.Length; ++j)
                             {
                                 dp = dProps[j];
-                                if (!((object)dp == null))
+                                if (dp != null)
                                 {
-                                    if (!((object)dp.val).GetType().IsArray)
+                                    if (!dp.val.GetType().IsArray)
                                     {
-                                        objs.Add((object)dp.val);
+                                        objs.Add(dp.val);
                                     }
                                     else
                                     {
-                                        object[] strAry = (object[])((object)dp.val);
+                                        object[] strAry = (object[])dp.val;
                                         foreach (object o in strAry)
                                         {
                                             objs.Add(o);
