@@ -179,10 +179,8 @@ namespace vSphereDataCollector
                                         string password
                                     )
         {
-            bool rt = ((object)_service == null);
-
             // if already connected then disconnect first
-            if (!rt)
+            if (_service != null)
             {
                 disconnect();
             }
@@ -367,9 +365,7 @@ namespace vSphereDataCollector
             pfs.objectSet[0].skip = true;
             pfs.objectSet[0].selectSet = new SelectionSpec[] { traversalSpec };
 
-            ObjectContent[] objectContents = new ObjectContent[] { new ObjectContent() };
-
-            objectContents = _service.RetrieveProperties(
+            ObjectContent[] objectContents = _service.RetrieveProperties(
                                                                 propCol,
                                                                 new PropertyFilterSpec[] { pfs }
                                                         );
@@ -427,9 +423,6 @@ namespace vSphereDataCollector
                                                     ManagedObjectReference startMOR
                                                 )
         {
-            // This will have the MoRef obj that is return object
-            object retObj = new object();
-
             // Get group spec array.
             TraversalSpec traversalSpec = new TraversalSpec();
             traversalSpec.type = traversalSpecType;
@@ -454,11 +447,9 @@ namespace vSphereDataCollector
             propertyFilterSpec.objectSet[0].skip = false;
             propertyFilterSpec.objectSet[0].selectSet = new SelectionSpec[] { traversalSpec };
 
-            retObj = _service.RetrieveProperties(_sic.propertyCollector, new PropertyFilterSpec[] { propertyFilterSpec });
+            ObjectContent[] objectContents = _service.RetrieveProperties(_sic.propertyCollector, new PropertyFilterSpec[] { propertyFilterSpec });
 
             // Convert objectContents into list of MoReferences
-            ObjectContent[] objectContents = new ObjectContent[((ObjectContent[])retObj).Length];
-            objectContents = (ObjectContent[])retObj;
 
             ManagedObjectReference[] returnMORs = new ManagedObjectReference[Math.Max(objectContents.Length - 1, 0)];
 
@@ -648,7 +639,6 @@ namespace vSphereDataCollector
                     for (int i = 0; i < objectContent.Length; ++i)
                     {
                         oc = objectContent[i];
-                        mor = oc.obj;
                         dProps = oc.propSet;
 
                         if (dProps != null)
@@ -867,7 +857,6 @@ namespace vSphereDataCollector
 
         private object[] getObjectContent(ObjectContent[] ocary)
         {
-            ManagedObjectReference mor = new ManagedObjectReference();
             List<object> objs = new List<object>();
             ObjectContent oc = null;
             DynamicProperty[] dProps = null;
@@ -880,7 +869,6 @@ namespace vSphereDataCollector
                     for (int i = 0; i < ocary.Length; ++i)
                     {
                         oc = ocary[i];
-                        mor = oc.obj;
                         dProps = oc.propSet;
 
                         if (dProps != null)
@@ -975,7 +963,6 @@ namespace vSphereDataCollector
             ManagedObjectReference[] mors = new ManagedObjectReference[objs.Length];
             for (int i = 0; i < mors.Length; ++i)
             {
-                mors[i] = new ManagedObjectReference();
                 mors[i] = (ManagedObjectReference)objs[i];
             }
 
@@ -1137,9 +1124,7 @@ namespace vSphereDataCollector
                                                                                 perfMgrRef, vmMor, time, false,
                                                                                 endTime, false, perfSummary.refreshRate, false
                                                                                );
-                PerfQuerySpec querySpec = new PerfQuerySpec();
-
-                querySpec = new PerfQuerySpec
+                PerfQuerySpec querySpec = new PerfQuerySpec
                 {
                     entity = vmMor,
                     metricId = metricIds,
@@ -1195,7 +1180,6 @@ namespace vSphereDataCollector
                 );
 
                 PerfQuerySpec querySpec = new PerfQuerySpec();
-                querySpec = new PerfQuerySpec();
                 querySpec.entity = vmMor;
                 querySpec.metricId = metricIds;
                 querySpec.maxSample = 1;
@@ -1216,16 +1200,12 @@ namespace vSphereDataCollector
                     foreach (PerfMetricSeries pms2 in pms)
                     {
                         PerfCounterInfo[] pci = (_service.QueryPerfCounter(perfMgrRef, new int[] { pms2.id.counterId }));
-                        string re = (pci[0].groupInfo.key + "." + pci[0].nameInfo.key);
-                        string unit = pci[0].unitInfo.key;
 
                         PerfMetricIntSeries series = (PerfMetricIntSeries)pms2;
-                        long[] val = new long[series.value.Length];
-                        val = series.value;
+                        long[] val = series.value;
 
                         foreach (long v in val)
                         {
-                            string name = pms2.id.instance;
                             double d = System.Convert.ToDouble(v);
 
                             if ((groupInfo == pci[0].groupInfo.key) && (nameInfo == pci[0].nameInfo.key))
@@ -1269,7 +1249,6 @@ namespace vSphereDataCollector
                 );
 
                 PerfQuerySpec querySpec = new PerfQuerySpec();
-                querySpec = new PerfQuerySpec();
                 querySpec.entity = vmMor;
                 querySpec.metricId = metricIds;
                 querySpec.maxSample = 1;
@@ -1289,16 +1268,12 @@ namespace vSphereDataCollector
                     PerfMetricSeries[] pms = pem.value;
                     foreach (PerfMetricSeries pms2 in pms)
                     {
-                        string re = (counterInfo[0].groupInfo.key + "." + counterInfo[0].nameInfo.key);
-                        string unit = counterInfo[0].unitInfo.key;
 
                         PerfMetricIntSeries series = (PerfMetricIntSeries)pms2;
-                        long[] val = new long[series.value.Length];
-                        val = series.value;
+                        long[] val = series.value;
 
                         foreach (long v in val)
                         {
-                            string name = pms2.id.instance;
                             double d = System.Convert.ToDouble(v);
 
                             if ((pms2.id.counterId == counterInfo[0].key) && (groupInfo == counterInfo[0].groupInfo.key) && (nameInfo == counterInfo[0].nameInfo.key))

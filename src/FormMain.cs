@@ -53,8 +53,7 @@ namespace vSphereDataCollector
         {
             try
             {
-                EsxDataCollector svcConnection = esxSvcConnection;
-                svcConnection.disconnect();
+                esxSvcConnection.disconnect();
                 MessageBox.Show("You are now disconnected from the host.", "Successful disconnection",
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
