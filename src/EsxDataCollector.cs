@@ -529,14 +529,14 @@ namespace vSphereDataCollector
             rpToRp.selectSet[1].name = "rpToVm";
 
             /* Selection Spec for ComputeResource to ResourcePool					 */
-            TraversalSpec crTorp = new TraversalSpec();
-            crTorp.name = "crToRp";
-            crTorp.type = "ComputeResource";
-            crTorp.path = "resourcePool";
-            crTorp.skip = false;
-            crTorp.selectSet = new SelectionSpec[] { new SelectionSpec(), new SelectionSpec() };
-            crTorp.selectSet[0].name = "rpToRp";
-            crTorp.selectSet[1].name = "rpToVm";
+            TraversalSpec crToRp = new TraversalSpec();
+            crToRp.name = "crToRp";
+            crToRp.type = "ComputeResource";
+            crToRp.path = "resourcePool";
+            crToRp.skip = false;
+            crToRp.selectSet = new SelectionSpec[] { new SelectionSpec(), new SelectionSpec() };
+            crToRp.selectSet[0].name = "rpToRp";
+            crToRp.selectSet[1].name = "rpToVm";
 
             /* Selection Spec for ComputeResource to HostSystem						 */
             TraversalSpec crToH = new TraversalSpec();
@@ -593,7 +593,7 @@ namespace vSphereDataCollector
 
             SelectionSpec[] selectionSpecArray =
                                                 new SelectionSpec[]
-            {visitFolders, dcToVmf, dcToHf, crToH, crTorp, rpToRp, HToVm, rpToVm};
+            {visitFolders, dcToVmf, dcToHf, crToH, crToRp, rpToRp, HToVm, rpToVm};
 
             return selectionSpecArray;
         }
@@ -906,12 +906,12 @@ namespace vSphereDataCollector
             }
             return objs.ToArray();
         }
-        #endregion  Only Soap calls
+        #endregion  Soap calls
 
         public string getRootFolderName()
         {
-            ObjectContent[] vmOc = getRootFolderNameObjectContent();
-            object[] objs = getObjectContent(vmOc);
+            ObjectContent[] objectContents = getRootFolderNameObjectContent();
+            object[] objs = getObjectContent(objectContents);
 
             if (objs.Length == 1)
             {
@@ -927,8 +927,8 @@ namespace vSphereDataCollector
 
         public string getDatacenterName()
         {
-            ObjectContent[] vmOc = getDatacenterNameObjectContent();
-            object[] objs = getObjectContent(vmOc);
+            ObjectContent[] objectContents = getDatacenterNameObjectContent();
+            object[] objs = getObjectContent(objectContents);
 
             if (objs.Length == 1)
             {
@@ -945,8 +945,8 @@ namespace vSphereDataCollector
         private ManagedObjectReference[] getDatacenterMors()
         {
             List<ManagedObjectReference> datacenters = new List<ManagedObjectReference>();
-            ObjectContent[] vmOc = getDatacenterMorsObjectContent();
-            object[] objs = getObjectContent(vmOc);
+            ObjectContent[] objectContents = getDatacenterMorsObjectContent();
+            object[] objs = getObjectContent(objectContents);
             foreach (object o in objs)
             {
                 ManagedObjectReference mor = (ManagedObjectReference)o;
@@ -958,8 +958,8 @@ namespace vSphereDataCollector
 
         public string[] getDatacenterMorStrings()
         {
-            ObjectContent[] vmOc = getDatacenterMorsObjectContent();
-            object[] objs = getObjectContent(vmOc);
+            ObjectContent[] objectContents = getDatacenterMorsObjectContent();
+            object[] objs = getObjectContent(objectContents);
             ManagedObjectReference[] mors = new ManagedObjectReference[objs.Length];
             for (int i = 0; i < mors.Length; ++i)
             {
@@ -980,8 +980,8 @@ namespace vSphereDataCollector
                                     ManagedObjectReference datacenter
                                    )
         {
-            ObjectContent[] vmOc = getHostFolderNameObjectContent(datacenter);
-            object[] objs = getObjectContent(vmOc);
+            ObjectContent[] objectContents = getHostFolderNameObjectContent(datacenter);
+            object[] objs = getObjectContent(objectContents);
 
             if (objs.Length == 1)
             {
@@ -998,8 +998,8 @@ namespace vSphereDataCollector
                                     ManagedObjectReference vm
                                    )
         {
-            ObjectContent[] vmOc = getVmNameObjectContent(vm);
-            object[] objs = getObjectContent(vmOc);
+            ObjectContent[] objectContents = getVmNameObjectContent(vm);
+            object[] objs = getObjectContent(objectContents);
 
             if (objs.Length == 1)
             {
@@ -1019,8 +1019,8 @@ namespace vSphereDataCollector
             ManagedObjectReference[] datacenters = getDatacenterMors();
             foreach (ManagedObjectReference mor in datacenters)
             {
-                ObjectContent[] vmOc = getHostFolderNameObjectContent(mor);
-                object[] objs = getObjectContent(vmOc);
+                ObjectContent[] objectContents = getHostFolderNameObjectContent(mor);
+                object[] objs = getObjectContent(objectContents);
                 foreach (object o in objs)
                 {
                     folderNames.Add(o.ToString());
